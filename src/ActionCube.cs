@@ -55,8 +55,8 @@ public class ActionCube : MonoBehaviour
         controller = GameObject.FindGameObjectWithTag("Controller").GetComponent<Controller>();
         gameManager = GameObject.FindGameObjectWithTag("_application").GetComponent<GameManager>();
 		soundManager = GameObject.FindGameObjectWithTag("SoundManager").GetComponent<SoundManager>();
-		//only story mode hast wurmloch
-		if(gameManager.currentMode == GameManager.GameMode.story)
+		//only normal mode hast wurmloch
+		if(gameManager.currentMode == GameManager.GameMode.normal)
 			wurmloch = GameObject.FindGameObjectWithTag("Wurmloch").transform;
 
         // eyesMaterial stays null without cubeEyes, so ColorizeEyes checks cubeEyes first.
@@ -354,7 +354,7 @@ public class ActionCube : MonoBehaviour
 
 	private void OnMouseDown()
 	{
-		if(gameManager.IsPaused() || gameManager.currentControls == GameManager.Controls.wasd)
+		if(gameManager.IsPaused() || gameManager.currentControls == GameManager.Controls.slide)
 			return;
 
 		if(gameManager.currentMode == GameManager.GameMode.puzzle && gameManager.isSolving)

@@ -16,8 +16,8 @@ public class ControllerButton : MonoBehaviour
 
     private void OnMouseDown()
     {
-		// On-screen buttons do nothing while WASD controls are active.
-		if (gameManager.currentControls == GameManager.Controls.wasd)
+		// On-screen buttons do nothing while slide controls are active.
+		if (gameManager.currentControls == GameManager.Controls.slide)
 			return;
 
         controller.Control(name);

@@ -76,6 +76,7 @@ public class Tutorial : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		soundManager.Play ("game_start", 0.5f);
+		StartCoroutine (ShowControlButtons());
 		UIEventListener.Get(btnTouch).onClick += onTutorialScreen;
 		UIEventListener.Get(btnSlide).onClick += onTutorialScreen;
 		UIEventListener.Get(btnSkip).onClick += onTutorialScreen;
