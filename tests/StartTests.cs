@@ -1,23 +1,16 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in is static: one test at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class StartTests
+/// <summary>
+/// Job 1. The menu's own defaults are left out here: only Redirect's scene is built.
+/// </summary>
+public class StartTests : GameTest
 {
-    private readonly List<string> output = new List<string>();
-
-    private void Launch(int cores)
+    private void LaunchRedirect(int cores)
     {
         SystemInfo.processorCount = cores;
-        Engine.Start(new[] { "Redirect", "Menu" }, name =>
-        {
-            if (name == "Redirect")
-                new GameObject("Redirect").AddComponent<Redirect>();
-        }, output.Add);
-        Engine.Run(0.1f);
+        QualitySettings.SetQualityLevel(5);
+        Launch(name => { if (name == "Redirect") Scenes.Build(name); });
     }
 
     [Theory]
@@ -26,9 +19,7 @@ public class StartTests
     [InlineData(8, 1, 2)]
     public void WithNoChoiceSavedTheCoreCountPicksGraphicsThenMenuLoads(int cores, int graphics, int quality)
     {
-        PlayerPrefs.DeleteAll();
-        QualitySettings.SetQualityLevel(5);
-        Launch(cores);
+        LaunchRedirect(cores);
         Assert.Equal(graphics, PlayerPrefs.GetInt("graphics"));
         Assert.Equal(quality, QualitySettings.GetQualityLevel());
         Assert.Equal(new[] { "scene Redirect", "scene Menu" }, output);
@@ -37,10 +28,8 @@ public class StartTests
     [Fact]
     public void ASavedChoiceIsKept()
     {
-        PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("graphics", 3);
-        QualitySettings.SetQualityLevel(5);
-        Launch(1);
+        LaunchRedirect(1);
         Assert.Equal(3, PlayerPrefs.GetInt("graphics"));
         Assert.Equal(5, QualitySettings.GetQualityLevel());
         Assert.Equal("Menu", Application.loadedLevelName);

@@ -25,6 +25,14 @@ namespace UnityEngine
                 Engine.destroyQueue.Add(obj);
         }
 
+        /// <summary>
+        /// The components of that type on active objects.
+        /// </summary>
+        public static T[] FindObjectsOfType<T>() where T : Component
+        {
+            return Engine.components.OfType<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
+        }
+
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = a is null || !a.alive;

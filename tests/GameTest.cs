@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using com.soomla.unity;
+using com.soomla.unity.example;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is static: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the game as the example does, on a new device with no coins; no script may
+/// fail on the way.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly List<string> output = new List<string>();
+
+    protected GameTest()
+    {
+        PlayerPrefs.DeleteAll();
+        QualitySettings.SetQualityLevel(0);
+        SystemInfo.processorCount = 4;
+        Screen.SetResolution(1280, 720, true);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        StoreInventory.TakeItem(BoxedStore.COINS_CURRENCY_ITEM_ID, StoreInventory.GetItemBalance(BoxedStore.COINS_CURRENCY_ITEM_ID));
+    }
+
+    /// <summary>
+    /// Starts at Redirect and runs until the menu is up.
+    /// </summary>
+    protected void Launch(Action<string> build = null)
+    {
+        Engine.Start(Scenes.NAMES, build ?? Scenes.Build, output.Add);
+        Engine.Run(0.1f);
+    }
+
+    protected static T Find<T>(string name) where T : Component
+    {
+        return GameObject.Find(name).GetComponent<T>();
+    }
+
+    protected static string Text(string name)
+    {
+        return Find<UILabel>(name).text;
+    }
+
+    public void Dispose()
+    {
+        Assert.Empty(Engine.errors);
+    }
+}
