@@ -450,7 +450,7 @@ public static class Scenes
     private static T Tween<T>(GameObject go) where T : UITweener, new()
     {
         T tween = go.AddComponent<T>();
-        tween.duration = 0.3f;
+        tween.duration = 1f;
         tween.enabled = false;
         return tween;
     }
