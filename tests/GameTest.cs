@@ -35,6 +35,17 @@ public abstract class GameTest : IDisposable
         Engine.Run(0.1f);
     }
 
+    /// <summary>
+    /// Continues from the menu into Level1_1 with controls saved as 1 (tap) or 0 (swipe).
+    /// </summary>
+    protected void Play(int controls)
+    {
+        Launch();
+        PlayerPrefs.SetInt("controls", controls);
+        Host.Click("3Continue");
+        Engine.Run(0.2f);
+    }
+
     protected static T Find<T>(string name) where T : Component
     {
         return GameObject.Find(name).GetComponent<T>();

@@ -8,17 +8,6 @@ using Xunit;
 /// </summary>
 public class LevelTests : GameTest
 {
-    /// <summary>
-    /// Continues from the menu into Level1_1 with controls saved as 1 (tap) or 0 (swipe).
-    /// </summary>
-    private void Play(int controls)
-    {
-        Launch();
-        PlayerPrefs.SetInt("controls", controls);
-        Host.Click("3Continue");
-        Engine.Run(0.2f);
-    }
-
     private static ActionCube Cube(string name)
     {
         return Find<ActionCube>(name);
