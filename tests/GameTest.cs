@@ -14,10 +14,17 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    /// <summary>
+    /// The online server stand-in, started once, with http_proxy pointed at it.
+    /// </summary>
+    protected static readonly GameServer server = Program.StartServer();
+
     protected readonly List<string> output = new List<string>();
 
     protected GameTest()
     {
+        server.highscores.Clear();
+        server.posts.Clear();
         PlayerPrefs.DeleteAll();
         QualitySettings.SetQualityLevel(0);
         SystemInfo.processorCount = 4;
@@ -33,6 +40,21 @@ public abstract class GameTest : IDisposable
     {
         Engine.Start(Scenes.NAMES, build ?? Scenes.Build, output.Add);
         Engine.Run(0.1f);
+    }
+
+    /// <summary>
+    /// A returning player: past the update marker and the first start.
+    /// </summary>
+    protected void LaunchAgain()
+    {
+        PlayerPrefs.SetInt("boxed_update3", 1);
+        PlayerPrefs.SetInt("startups", 1);
+        Launch();
+    }
+
+    protected static MenuController Menu()
+    {
+        return Find<MenuController>("MenuController");
     }
 
     /// <summary>
