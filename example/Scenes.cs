@@ -107,14 +107,10 @@ public static class Scenes
 
         m.optionsScreen = Panel("OptionsScreen", null, false);
         m.optionsBack = Button("Back", m.optionsScreen);
-        m.optionsControls = Button("BtnControls", m.optionsScreen);
-        m.optionsControlsSprite = m.optionsControls.GetComponent<UISprite>();
-        m.optionsGraphics = Button("BtnGraphics", m.optionsScreen);
-        m.optionsGraphicsSprite = m.optionsGraphics.GetComponent<UISprite>();
-        m.optionsEffects = Button("BtnEffects", m.optionsScreen);
-        m.optionsEffectsSprite = m.optionsEffects.GetComponent<UISprite>();
-        m.optionsMusic = Button("BtnMusic", m.optionsScreen);
-        m.optionsMusicSprite = m.optionsMusic.GetComponent<UISprite>();
+        m.optionsControls = Button("BtnControls", m.optionsScreen, out m.optionsControlsSprite);
+        m.optionsGraphics = Button("BtnGraphics", m.optionsScreen, out m.optionsGraphicsSprite);
+        m.optionsEffects = Button("BtnEffects", m.optionsScreen, out m.optionsEffectsSprite);
+        m.optionsMusic = Button("BtnMusic", m.optionsScreen, out m.optionsMusicSprite);
 
         m.highscoreScreen = Panel("HighscoreScreen", null, false);
         m.highscoreScrollable = Make("HighscoreScroll", m.highscoreScreen).AddComponent<UIDraggablePanel>();
@@ -292,14 +288,10 @@ public static class Scenes
         ui.optionsScreen = Panel("OptionsScreen", null, false);
         ui.optionsBack = Button("Back", ui.optionsScreen);
         ui.optionsMenuBack = Button("MenuBack", ui.optionsScreen);
-        ui.optionsControls = Button("BtnControls", ui.optionsScreen);
-        ui.optionsControlsSprite = ui.optionsControls.GetComponent<UISprite>();
-        ui.optionsGraphics = Button("BtnGraphics", ui.optionsScreen);
-        ui.optionsGraphicsSprite = ui.optionsGraphics.GetComponent<UISprite>();
-        ui.optionsEffects = Button("BtnEffects", ui.optionsScreen);
-        ui.optionsEffectsSprite = ui.optionsEffects.GetComponent<UISprite>();
-        ui.optionsMusic = Button("BtnMusic", ui.optionsScreen);
-        ui.optionsMusicSprite = ui.optionsMusic.GetComponent<UISprite>();
+        ui.optionsControls = Button("BtnControls", ui.optionsScreen, out ui.optionsControlsSprite);
+        ui.optionsGraphics = Button("BtnGraphics", ui.optionsScreen, out ui.optionsGraphicsSprite);
+        ui.optionsEffects = Button("BtnEffects", ui.optionsScreen, out ui.optionsEffectsSprite);
+        ui.optionsMusic = Button("BtnMusic", ui.optionsScreen, out ui.optionsMusicSprite);
         ui.menuBackScreen = Panel("MenuBackScreen", null, false);
         ui.menuBackAgree = Button("Agree", ui.menuBackScreen);
         ui.menuBackDisagree = Button("Back", ui.menuBackScreen);
@@ -420,6 +412,13 @@ public static class Scenes
         GameObject go = Make(name, parent);
         go.AddComponent<UISprite>().spriteName = name;
         go.AddComponent<UIButton>();
+        return go;
+    }
+
+    private static GameObject Button(string name, GameObject parent, out UISprite sprite)
+    {
+        GameObject go = Button(name, parent);
+        sprite = go.GetComponent<UISprite>();
         return go;
     }
 

@@ -73,6 +73,11 @@ public abstract class GameTest : IDisposable
         return GameObject.Find(name).GetComponent<T>();
     }
 
+    protected static bool Active(string name)
+    {
+        return GameObject.Find(name) != null;
+    }
+
     protected static string Text(string name)
     {
         return Find<UILabel>(name).text;

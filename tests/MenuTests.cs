@@ -10,11 +10,6 @@ using Xunit;
 /// </summary>
 public class MenuTests : GameTest
 {
-    private static bool Active(string name)
-    {
-        return GameObject.Find(name) != null;
-    }
-
     [Theory]
     [InlineData("1Puzzle", "PuzzleScreen")]
     [InlineData("2New", "ChapterScreen")]

@@ -9,11 +9,6 @@ using Xunit;
 /// </summary>
 public class StoreTests : GameTest
 {
-    private static bool Active(string name)
-    {
-        return GameObject.Find(name) != null;
-    }
-
     [Theory]
     [InlineData("", "MainScreen")]
     [InlineData("1Puzzle", "PuzzleScreen")]

@@ -294,7 +294,6 @@ namespace UnityEngine
     {
         public float distance;
         public Vector3 point;
-        public Collider collider;
         public Transform transform;
     }
 }

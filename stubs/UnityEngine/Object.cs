@@ -61,11 +61,6 @@ namespace UnityEngine
         {
             return base.GetHashCode();
         }
-
-        public override string ToString()
-        {
-            return name;
-        }
     }
 
     public class GameObject : Object
@@ -88,8 +83,6 @@ namespace UnityEngine
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         public bool activeSelf { get { return active; } }
 
@@ -201,21 +194,13 @@ namespace UnityEngine
         internal override bool alive { get { return !destroyed && gameObject.alive; } }
 
         public Transform transform { get { return gameObject.transform; } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         public T GetComponent<T>() where T : Component
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            gameObject.SendMessage(methodName, value);
         }
 
         public void BroadcastMessage(string methodName, object value = null)

@@ -110,7 +110,6 @@ namespace UnityEngine
                 {
                     distance = near,
                     point = ray.origin + ray.direction * near,
-                    collider = collider,
                     transform = collider.bodyObject.transform
                 });
             }

@@ -15,8 +15,6 @@ namespace UnityEngine
             request = Task.Run(() => Get(url));
         }
 
-        public bool isDone { get { return request.IsCompleted; } }
-
         /// <summary>
         /// The body of the reply; "" while it runs or when it failed.
         /// </summary>
