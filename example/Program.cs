@@ -15,18 +15,23 @@ public static class Program
         server.highscores.Add(new[] { "Unknown", "3", "7", "640" });
         server.highscores.Add(new[] { "Milan", "2", "10", "455" });
         server.highscores.Add(new[] { "Zoe", "1", "4", "97" });
+        server.posts.Add(new[] { "1", "team_admin", "Welcome", "Post your ideas here.", "2026-03-01 10:00:00" });
+        server.posts.Add(new[] { "2", "Anna", "Chapter 4", "Level 10 took me 812 steps.", "2026-03-02 18:30:00" });
+        server.posts.Add(new[] { "3", "Unknown", "Hello", "Nice game.", "2026-03-03 08:15:00" });
         Engine.Start(Scenes.NAMES, Scenes.Build, Console.WriteLine);
         Host.Play(args);
         server.Stop();
     }
 
     /// <summary>
-    /// The server stand-in on a loopback port, with the http_proxy setting pointed at it.
+    /// The server stand-in on a loopback port, with the http_proxy setting pointed at it: the
+    /// network is reachable.
     /// </summary>
     public static GameServer StartServer()
     {
         GameServer server = new GameServer(MyHelper.APP_KEY);
         Environment.SetEnvironmentVariable("http_proxy", server.Start());
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         return server;
     }
 }
@@ -135,7 +140,9 @@ public static class Host
     /// </summary>
     public static void Type(string name, string text)
     {
-        Find(name).GetComponent<UILabel>().text = text;
+        GameObject target = Find(name);
+        if (target != null)
+            target.GetComponent<UILabel>().text = text;
     }
 
     /// <summary>
@@ -143,7 +150,9 @@ public static class Host
     /// </summary>
     public static void Send(string name, string message)
     {
-        Find(name).SendMessage(message);
+        GameObject target = Find(name);
+        if (target != null)
+            target.SendMessage(message);
         Engine.Frame();
     }
 

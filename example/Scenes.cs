@@ -109,6 +109,7 @@ public static class Scenes
         m.optionsBack = Button("Back", m.optionsScreen);
         m.optionsControls = Button("BtnControls", m.optionsScreen, out m.optionsControlsSprite);
         m.optionsGraphics = Button("BtnGraphics", m.optionsScreen, out m.optionsGraphicsSprite);
+        m.optionsGraphicsSprite.spriteName = "options_btn_middle";
         m.optionsEffects = Button("BtnEffects", m.optionsScreen, out m.optionsEffectsSprite);
         m.optionsMusic = Button("BtnMusic", m.optionsScreen, out m.optionsMusicSprite);
 

@@ -12,14 +12,18 @@ public class MyHelper : MonoBehaviour
 	/// <summary>
 	/// Shared with the online server, which checks each request's ak against it.
 	/// </summary>
-	public const string APP_KEY = "boxed_app_key";
+	public const string APP_KEY = "example_app_key";
 
 	/// <summary>
 	/// Lower-case hex MD5 of the UTF-8 text.
 	/// </summary>
 	public static string Md5Sum(string text)
 	{
-		return System.Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(text)));
+		byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text));
+		StringBuilder hex = new StringBuilder();
+		foreach (byte b in hash)
+			hex.Append(b.ToString("x2"));
+		return hex.ToString();
 	}
 
 	public void LoadScene(string name, float delay)

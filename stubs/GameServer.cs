@@ -1,5 +1,5 @@
-// Stand-in for the game's online server at boxed.example (the highscore list and the wall): an
-// HTTP server on a loopback port, which the game's WWW reaches through the http_proxy setting.
+// Stand-in for the game's online server (the highscore list and the wall): an HTTP server on a
+// loopback port, which the game's WWW reaches through the http_proxy setting.
 // A request whose ak does not match the app key gets an empty body, as a wrong key would.
 using System;
 using System.Collections.Generic;
@@ -75,7 +75,7 @@ public class GameServer
                     continue;
                 string body;
                 lock (posts)
-                    body = Answer(new Uri(new Uri("http://boxed.example"), requestLine.Split(' ')[1]));
+                    body = Answer(new Uri(new Uri("http://localhost"), requestLine.Split(' ')[1]));
                 byte[] bytes = Encoding.UTF8.GetBytes(body);
                 stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: "
                     + bytes.Length + "\r\nConnection: close\r\n\r\n"));

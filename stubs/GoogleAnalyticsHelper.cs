@@ -1,15 +1,11 @@
-// Stand-in for the Google Analytics plug-in: it keeps what it is given; nothing leaves the machine.
-using System.Collections.Generic;
+// Stand-in for the Google Analytics plug-in: it writes each logged event as the engine's output
+// line "analytics TITLE APP CATEGORY ACTION VALUE"; nothing leaves the machine.
+using UnityEngine;
 
 public static class GoogleAnalyticsHelper
 {
     public static string trackingId;
     public static string url;
-
-    /// <summary>
-    /// Each logged event as "title appName category action value".
-    /// </summary>
-    public static readonly List<string> events = new List<string>();
 
     public static void Settings(string trackingId, string url)
     {
@@ -19,6 +15,6 @@ public static class GoogleAnalyticsHelper
 
     public static void LogEvent(string title, string appName, string category, string action, int value)
     {
-        events.Add(string.Join(" ", title, appName, category, action, value));
+        Engine.output(string.Join(" ", "analytics", title, appName, category, action, value));
     }
 }

@@ -189,6 +189,8 @@ namespace com.soomla.unity
         /// </summary>
         public static IStoreAssets storeAssets { get; private set; }
 
+        private static bool windowOpen;
+
         public static void Initialize(IStoreAssets assets)
         {
             storeAssets = assets;
@@ -200,11 +202,18 @@ namespace com.soomla.unity
         /// </summary>
         public static void StoreOpening()
         {
+            windowOpen = true;
             Events.OnOpeningStore?.Invoke();
         }
 
+        /// <summary>
+        /// The open window closes; with none open nothing happens.
+        /// </summary>
         public static void StoreClosing()
         {
+            if (!windowOpen)
+                return;
+            windowOpen = false;
             Events.OnClosingStore?.Invoke();
         }
     }

@@ -314,11 +314,10 @@ public class MenuTests : GameTest
     [InlineData(NetworkReachability.NotReachable, 0)]
     public void TheMenusStartIsLoggedOnlyWhenTheNetworkIsReachable(NetworkReachability reachability, int events)
     {
-        GoogleAnalyticsHelper.events.Clear();
         Application.internetReachability = reachability;
         LaunchAgain();
         Engine.Run(0.1f);
-        Assert.Equal(events, GoogleAnalyticsHelper.events.Count(e => e == "GameStudio Boxed game start 1"));
+        Assert.Equal(events, output.Count(e => e == "analytics GameStudio Boxed game start 1"));
     }
 
     [Theory]
