@@ -4,13 +4,11 @@ using UnityEngine;
 
 public static class GoogleAnalyticsHelper
 {
-    public static string trackingId;
-    public static string url;
-
+    /// <summary>
+    /// The tracking account; with nothing sent anywhere there is nothing to set.
+    /// </summary>
     public static void Settings(string trackingId, string url)
     {
-        GoogleAnalyticsHelper.trackingId = trackingId;
-        GoogleAnalyticsHelper.url = url;
     }
 
     public static void LogEvent(string title, string appName, string category, string action, int value)
