@@ -337,7 +337,7 @@ public static class Scenes
         ui.tweenSStepsText = Tween<TweenScale>(ui.textSteps.gameObject);
     }
 
-    private static ActionCube Cube(string name, ActionCube.CubeType type, GameObject parent, float x, float z, Color color)
+    public static ActionCube Cube(string name, ActionCube.CubeType type, GameObject parent, float x, float z, Color color)
     {
         GameObject go = Make(name, parent, null, x, 0.5f, z);
         go.AddComponent<Rigidbody>();

@@ -478,7 +478,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Reaching numberOfKilled dead cubes only starts the UI warning; one more triggers a reload.
     /// The checks run inside the loop on a running count, so a reload can start at any cube in the
-    /// order.
+    /// order; the loop ends there, so one event starts one reload.
     /// </summary>
     public void CheckKilled()
     {
@@ -498,6 +498,7 @@ public class GameManager : MonoBehaviour
             else if (killed == numberOfKilled + 1)
             {
                 StartCoroutine(KillLoad());
+                break;
             }
         }
     }

@@ -60,9 +60,9 @@ public abstract class GameTest : IDisposable
     /// <summary>
     /// Continues from the menu into Level1_1 with controls saved as 1 (tap) or 0 (swipe).
     /// </summary>
-    protected void Play(int controls)
+    protected void Play(int controls, Action<string> build = null)
     {
-        Launch();
+        Launch(build);
         PlayerPrefs.SetInt("controls", controls);
         Host.Click("3Continue");
         Engine.Run(0.2f);

@@ -133,7 +133,13 @@ public class LevelTests : GameTest
     [Fact]
     public void AKilledCubeCannotBeSelectedAndTheSecondKillCostsALife()
     {
-        Play(1);
+        // A third cube, still alive, stands after the two that are killed.
+        Play(1, name =>
+        {
+            Scenes.Build(name);
+            if (name.StartsWith("Level"))
+                Scenes.Cube("ActionCube_Spare", ActionCube.CubeType.normal, GameObject.Find("ActionCubes"), 10f, 0f, Color.white);
+        });
         Host.Tap(2f, 2f);
         Host.Click("forward");
         Engine.Run(1.5f);
