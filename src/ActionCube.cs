@@ -441,7 +441,7 @@ public class ActionCube : MonoBehaviour
 				if (Mathf.Approximately(myTransform.position.x, weaponPosition.x) ||
 					Mathf.Approximately(myTransform.position.z, weaponPosition.z))
 				{
-					if(main.name.Equals("DoubleAxe"))
+					if(main.name.Equals("DoubleAxe") || main.name.Equals("RoundAxe"))
 						soundManager.Play("axe", 0.85f);
 					else if(main.name.Equals("SawTop"))
 						soundManager.Play("saw", 0.5f);
