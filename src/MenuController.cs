@@ -351,6 +351,7 @@ public class MenuController : MonoBehaviour
 			case "Chapter3":
 				soundManager.Play("go_forward", 1f);
 				if(PlayerPrefs.GetInt("buyCh3Ch4")==0 && PlayerPrefs.GetInt("buyAll")==0 && PlayerPrefs.GetInt("buyCh3")==0){
+				PlayerPrefs.SetInt("AfterShop", 2);
 				chapterScreen.SetActive(false);
 				ShopController.OpenStore();
 				} else {
@@ -361,6 +362,7 @@ public class MenuController : MonoBehaviour
 			case "Chapter4":
 				soundManager.Play("go_forward", 1f);
 				if(PlayerPrefs.GetInt("buyCh3Ch4")==0 && PlayerPrefs.GetInt("buyAll")==0){
+				PlayerPrefs.SetInt("AfterShop", 2);
 				chapterScreen.SetActive(false);
 				ShopController.OpenStore();
 				} else {
@@ -435,7 +437,8 @@ public class MenuController : MonoBehaviour
 			
 			case "PuzzleShop":
 				soundManager.Play("go_forward", 1f);
-				chapterScreen.SetActive(false);
+				PlayerPrefs.SetInt("AfterShop", 1);
+				puzzleScreen.SetActive(false);
 				ShopController.OpenStore();
 				break;	
 					
