@@ -1230,17 +1230,21 @@ public class MenuController : MonoBehaviour
 		PlayerPrefs.SetInt("startups", this.startups + 1);
 	
 		// With no stored graphics choice, the default follows the core count. 1 core gives stored
-		// 2 (low); 2 cores give stored 3 (middle, with no button refresh here); more gives stored
-		// 1 (high).
+		// 2 (low); 2 cores give stored 3 (middle); more gives stored 1 (high).
 		if(PlayerPrefs.GetInt("graphics") == 0)
 		{
 			if(SystemInfo.processorCount == 1)
 			{
 				PlayerPrefs.SetInt("graphics", 2);
+				optionsGraphicsState = 1;
 				SetGraphicsBtnState(1);
 			}
 			else if (SystemInfo.processorCount == 2)
+			{
 				PlayerPrefs.SetInt("graphics", 3);
+				optionsGraphicsState = 2;
+				SetGraphicsBtnState(2);
+			}
 			else
 			{
 				PlayerPrefs.SetInt("graphics", 1);
