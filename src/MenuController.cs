@@ -936,6 +936,13 @@ public class MenuController : MonoBehaviour
 		WWW httpClient = new WWW("http://boxed.example/wall/" + query);
 		yield return httpClient;
 		
+		// A failed request keeps the post screen and its text, so the post can be sent again.
+		if(httpClient.error != null)
+		{
+			blockRequest = false;
+			yield break;
+		}
+		
 		// The wall is reloaded while blockRequest is still true. ReadWall does not check the flag
 		// and clears it itself, and the last line here clears it as well.
 		StartCoroutine(ReadWall());

@@ -21,6 +21,11 @@ namespace UnityEngine
         public string text { get { return request.IsCompleted ? request.Result : string.Empty; } }
 
         /// <summary>
+        /// Why the request failed; null while it runs or when it succeeded.
+        /// </summary>
+        public string error { get; private set; }
+
+        /// <summary>
         /// Form encoding: a space becomes +.
         /// </summary>
         public static string EscapeURL(string s)
@@ -36,7 +41,7 @@ namespace UnityEngine
             request.Wait();
         }
 
-        private static async Task<string> Get(string url)
+        private async Task<string> Get(string url)
         {
             string proxy = Environment.GetEnvironmentVariable("http_proxy");
             HttpClientHandler handler = new HttpClientHandler();
@@ -47,8 +52,9 @@ namespace UnityEngine
                 using (HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) })
                     return await client.GetStringAsync(url);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                error = e.Message;
                 return string.Empty;
             }
         }
