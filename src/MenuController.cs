@@ -989,12 +989,12 @@ public class MenuController : MonoBehaviour
 				// owned store item and resets coins.
 				PlayerPrefs.DeleteAll();
 				DeActiveChaptersPuzzles();
-				StoreInventory.TakeItem("content_ch3ch4", 1);
-				StoreInventory.TakeItem("content_ch3", 1);
-				StoreInventory.TakeItem("item_98", 1);
-				StoreInventory.TakeItem("content_puzzle", 1);
-				StoreInventory.TakeItem("content_removeads", 1);
-				StoreInventory.TakeItem("content_all", 1);
+				StoreInventory.TakeItem(BoxedStore.CHAPTER_3_AND_4_BUNDLE_GOOD_ITEM_ID, 1);
+				StoreInventory.TakeItem(BoxedStore.CHAPTER_3_SINGLE_GOOD_ITEM_ID, 1);
+				StoreInventory.TakeItem(BoxedStore.CHAPTER_4_SINGLE_GOOD_ITEM_ID, 1);
+				StoreInventory.TakeItem(BoxedStore.NEW_PUZZLE_PACK_GOOD_ITEM_ID, 1);
+				StoreInventory.TakeItem(BoxedStore.REMOVE_ADS_GOOD_ITEM_ID, 1);
+				StoreInventory.TakeItem(BoxedStore.ALL_IN_ONE_GOOD_ITEM_ID, 1);
 				ShopController.ResetCoins();
 				ShopController.RefreshCoins();
 				break;

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace com.soomla.unity.example {
 
 /// <summary>
-/// Store definition handed to Soomla. Packs, prices and categories refer to items by ID string, so
-/// changing an ID means changing every literal that repeats it.
+/// Store definition handed to Soomla. Packs, prices and categories refer to items by the ID
+/// constants above each item.
 /// </summary>
 public class BoxedStore : IStoreAssets {
 	
@@ -12,14 +12,10 @@ public class BoxedStore : IStoreAssets {
 	/** Virtual Currencies **/
 	
 	public const string COINS_CURRENCY_ITEM_ID = "currency_coins";
-	/// <summary>
-	/// The literal "currency_coins" here, in every pack and in every PurchaseWithVirtualItem must
-	/// stay equal to COINS_CURRENCY_ITEM_ID.
-	/// </summary>
 	public static VirtualCurrency COINS_CURRENCY = new VirtualCurrency(
 		"COINS",
 		string.Empty, 
-		"currency_coins"
+		COINS_CURRENCY_ITEM_ID
 	);
 	
 	/** Virtual Currency Packs **/
@@ -37,9 +33,9 @@ public class BoxedStore : IStoreAssets {
 	public static VirtualCurrencyPack PILE_OF_COINS_PACK = new VirtualCurrencyPack(
 		"Pile of coins",
 		string.Empty,
-		"coins_100",
+		PILE_OF_COINS_PACK_ITEM_ID,
 		70, 
-		"currency_coins",
+		COINS_CURRENCY_ITEM_ID,
 		new PurchaseWithMarket(new MarketItem(PILE_OF_COINS_PRODUCT_ID, MarketItem.Consumable.CONSUMABLE, 0.99))
 	);
 	
@@ -48,9 +44,9 @@ public class BoxedStore : IStoreAssets {
 	public static VirtualCurrencyPack GOLD_BAG_PACK = new VirtualCurrencyPack(
 		"Gold bag",
 		string.Empty,
-		"coins_200",
+		GOLD_BAG_PACK_ITEM_ID,
 		150, 
-		"currency_coins",
+		COINS_CURRENCY_ITEM_ID,
 		new PurchaseWithMarket(new MarketItem(GOLD_BAG_PRODUCT_ID, MarketItem.Consumable.CONSUMABLE, 1.49))
 	);
 	
@@ -59,9 +55,9 @@ public class BoxedStore : IStoreAssets {
 	public static VirtualCurrencyPack GOLD_POT_PACK = new VirtualCurrencyPack(
 		"Gold pot",
 		string.Empty,
-		"coins_300",
+		GOLD_POT_PACK_ITEM_ID,
 		300, 
-		"currency_coins",
+		COINS_CURRENCY_ITEM_ID,
 		new PurchaseWithMarket(new MarketItem(GOLD_POT_PRODUCT_ID, MarketItem.Consumable.CONSUMABLE, 2.49))
 	);
 	
@@ -70,9 +66,9 @@ public class BoxedStore : IStoreAssets {
 	public static VirtualCurrencyPack TREASURE_CHEST_PACK = new VirtualCurrencyPack(
 		"Treasure Chest",
 		string.Empty,
-		"coins_400",
+		TREASURE_CHEST_PACK_ITEM_ID,
 		500, 
-		"currency_coins",
+		COINS_CURRENCY_ITEM_ID,
 		new PurchaseWithMarket(new MarketItem(TREASURE_CHEST_PRODUCT_ID, MarketItem.Consumable.CONSUMABLE, 3.99))
 	);
 	
@@ -91,8 +87,8 @@ public class BoxedStore : IStoreAssets {
   public static VirtualGood ALL_IN_ONE_GOOD = new LifetimeVG(
 		"All in one",
 		"All available content in one pack",
-		"content_all", 
-		new PurchaseWithVirtualItem("currency_coins", 399)
+		ALL_IN_ONE_GOOD_ITEM_ID, 
+		new PurchaseWithVirtualItem(COINS_CURRENCY_ITEM_ID, 399)
 	);
 
   /// <summary>
@@ -101,36 +97,36 @@ public class BoxedStore : IStoreAssets {
   public static VirtualGood CHAPTER_3_AND_4_BUNDLE_GOOD = new LifetimeVG(
 			"Chapter 3 and 4 Bundle",
 			"Only available if chapter 1 and 2 are completed",
-			"content_ch3ch4", 
-			new PurchaseWithVirtualItem("currency_coins", 249)
+			CHAPTER_3_AND_4_BUNDLE_GOOD_ITEM_ID, 
+			new PurchaseWithVirtualItem(COINS_CURRENCY_ITEM_ID, 249)
 		);
 
   public static VirtualGood REMOVE_ADS_GOOD = new LifetimeVG(
 			"Remove Ads",
 			"Ban all advertisements forever",
-			"content_removeads", 
-			new PurchaseWithVirtualItem("currency_coins", 99)
+			REMOVE_ADS_GOOD_ITEM_ID, 
+			new PurchaseWithVirtualItem(COINS_CURRENCY_ITEM_ID, 99)
 		);
 
   public static VirtualGood CHAPTER_3_SINGLE_GOOD = new LifetimeVG(
 			"Chapter 3 single",
 			"Only available if chapter 1 and 2 are completed",
-			"content_ch3", 
-			new PurchaseWithVirtualItem("currency_coins", 99)
+			CHAPTER_3_SINGLE_GOOD_ITEM_ID, 
+			new PurchaseWithVirtualItem(COINS_CURRENCY_ITEM_ID, 99)
 		);
 
   public static VirtualGood CHAPTER_4_SINGLE_GOOD = new LifetimeVG(
 			"Chapter 4 single",
 			"Only available if chapter 1, 2 and 3 are completed",
-			"item_98", 
-			new PurchaseWithVirtualItem("currency_coins", 199)
+			CHAPTER_4_SINGLE_GOOD_ITEM_ID, 
+			new PurchaseWithVirtualItem(COINS_CURRENCY_ITEM_ID, 199)
 		);
 
   public static VirtualGood NEW_PUZZLE_PACK_GOOD = new LifetimeVG(
 			"New Puzzle Pack",
 			"Four new puzzles with new pictures",
-			"content_puzzle", 
-			new PurchaseWithVirtualItem("currency_coins", 99)
+			NEW_PUZZLE_PACK_GOOD_ITEM_ID, 
+			new PurchaseWithVirtualItem(COINS_CURRENCY_ITEM_ID, 99)
 		);
 	
 	/** Virtual Goods Attempts **/
@@ -142,16 +138,16 @@ public class BoxedStore : IStoreAssets {
 	public static VirtualGood EXTRA_ATTEMPT_GOOD = new SingleUseVG(
 		"Extra Attempt",
 		"Buy more extra attempts or try it again",
-		"attempt_1", 
-		new PurchaseWithVirtualItem("currency_coins", 2)
+		EXTRA_ATTEMPT_GOOD_ITEM_ID, 
+		new PurchaseWithVirtualItem(COINS_CURRENCY_ITEM_ID, 2)
 	);
 
 	/** CATEGORIES **/
   public static VirtualCategory CONTENT__CATEGORY = new VirtualCategory(
-  "Content ", new List<string>() {"content_all", "content_ch3ch4", "content_removeads", "content_ch3", "item_98", "content_puzzle"});
+  "Content ", new List<string>() {ALL_IN_ONE_GOOD_ITEM_ID, CHAPTER_3_AND_4_BUNDLE_GOOD_ITEM_ID, REMOVE_ADS_GOOD_ITEM_ID, CHAPTER_3_SINGLE_GOOD_ITEM_ID, CHAPTER_4_SINGLE_GOOD_ITEM_ID, NEW_PUZZLE_PACK_GOOD_ITEM_ID});
   
 	public static VirtualCategory ATTEMPTS_CATEGORY = new VirtualCategory(
-		"Attempts", new List<string>() {"attempt_1"});
+		"Attempts", new List<string>() {EXTRA_ATTEMPT_GOOD_ITEM_ID});
 
 	public int GetVersion() {
 		return 0;
