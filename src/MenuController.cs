@@ -271,19 +271,16 @@ public class MenuController : MonoBehaviour
 			
 			case "PPlay":
 
-				AdManager adM = GameObject.FindGameObjectWithTag("AdManager").GetComponent<AdManager>();
-				adM.HideBanner();
+				GameObject.FindGameObjectWithTag("AdManager").GetComponent<AdManager>().HideBanner();
 			
 				// The dialog number is 1-based and the scene names are 0-based: dialog puzzle 1
 				// loads "Puzzle_0".
-				int tempDP = dialogPuzzle - 1;
-				myHelper.LoadScene("Puzzle_" + tempDP, 0.1f);
+				myHelper.LoadScene("Puzzle_" + (dialogPuzzle - 1), 0.1f);
 			break;
 			
 			case "PContinue":
 
-				AdManager adM2= GameObject.FindGameObjectWithTag("AdManager").GetComponent<AdManager>();
-				adM2.HideBanner();
+				GameObject.FindGameObjectWithTag("AdManager").GetComponent<AdManager>().HideBanner();
 			
 				puzzleDialog.SetActive(false);
 				mainScreen.SetActive(true);
@@ -306,8 +303,7 @@ public class MenuController : MonoBehaviour
 		overlay.SetActive(false);
 		shopScreen.SetActive(false);
 		
-		AdManager adM = GameObject.FindGameObjectWithTag("AdManager").GetComponent<AdManager>();
-		adM.ShowBanner();
+		GameObject.FindGameObjectWithTag("AdManager").GetComponent<AdManager>().ShowBanner();
 		
 		// Random.Range with ints excludes the upper bound, so this yields 1 to 4. The clamp below
 		// never fires. Puzzle 2 shows the "puzzle6" sprite.
@@ -809,7 +805,7 @@ public class MenuController : MonoBehaviour
 		
 		int counter = 0;
 		
-		string tempStr = string.Empty;
+		string postedOn = string.Empty;
 		
 		foreach(Transform bgLabel in bgLabels)
 			bgLabel.gameObject.SetActive(false);
@@ -840,15 +836,15 @@ public class MenuController : MonoBehaviour
 				// fields[4] must be "YYYY-MM-DD hh:mm..." with a space and dashes, or the index
 				// reads below throw. The date is reordered to DD.MM.YYYY. Example: "2020-01-31
 				// 12:00" becomes "31.01.2020 12:00".
-				string[] tempSplit = fields[4].Split(new char[]{' '});
-				tempStr = tempSplit[1];
-				tempSplit = tempSplit[0].Split(new char[]{'-'});
-				tempStr = "[-][f8b27a]" + tempSplit[2] + "." + tempSplit[1] + "." + tempSplit[0] + "[-] [d8be9d]" + tempStr;
+				string[] parts = fields[4].Split(new char[]{' '});
+				postedOn = parts[1];
+				parts = parts[0].Split(new char[]{'-'});
+				postedOn = "[-][f8b27a]" + parts[2] + "." + parts[1] + "." + parts[0] + "[-] [d8be9d]" + postedOn;
 				
-				string nameW = string.Empty;
+				string author = string.Empty;
 				if(fields[1].Equals("team_admin"))
 				{
-					nameW = "[b1ee2f]Team Boxed[-]";
+					author = "[b1ee2f]Team Boxed[-]";
 					// avatars[counter] is used even when counter is 10 or more, outside the
 					// positioning guard above, so the array must hold at least as many entries as
 					// there are posts.
@@ -856,12 +852,12 @@ public class MenuController : MonoBehaviour
 				}
 				else
 				{
-					nameW = NGUITools.StripSymbols(fields[1]);
+					author = NGUITools.StripSymbols(fields[1]);
 					avatars[counter].GetComponent<UISprite>().spriteName = "user_icon";
 				}
 					
-				wallLabel.text += "         " + nameW 
-								+ "\n         [d8be9d]posted on "+ tempStr + "[-]" 
+				wallLabel.text += "         " + author 
+								+ "\n         [d8be9d]posted on "+ postedOn + "[-]" 
 								+ "\n\n[bfbfbf]" + NGUITools.StripSymbols(fields[2]) + "[-]"
 								+ "\n\n" + NGUITools.StripSymbols(fields[3]) + "\n\n"; 
 			}
@@ -1178,8 +1174,8 @@ public class MenuController : MonoBehaviour
 		ShowHighscore();
 		
 		// The displayed coin total is the sum of the two stored counters.
-		int temp = PlayerPrefs.GetInt("coins_displayed") + PlayerPrefs.GetInt("coins");
-		updateCoins(temp + string.Empty);
+		int coins = PlayerPrefs.GetInt("coins_displayed") + PlayerPrefs.GetInt("coins");
+		updateCoins(coins + string.Empty);
 		
 		ShopController.RefreshCoins();
 		
@@ -1189,8 +1185,8 @@ public class MenuController : MonoBehaviour
 		{
 			mainAd.SetActive(false);
 			StartCoroutine(DelayAd());
-			SpringPanel temp1 = mainScreenScrollable.gameObject.AddComponent("SpringPanel") as SpringPanel;
-			temp1.target = new Vector3(300, mainScreenScrollable.transform.localPosition.y, 0f);
+			SpringPanel springPanel = mainScreenScrollable.gameObject.AddComponent("SpringPanel") as SpringPanel;
+			springPanel.target = new Vector3(300, mainScreenScrollable.transform.localPosition.y, 0f);
 		}
 		
 		if(PlayerPrefs.GetInt("showPDialog") == 1)
@@ -1709,9 +1705,9 @@ public class MenuController : MonoBehaviour
 				// the player's own row on that page, not a score row.
 				if(counter == -1)
 				{
-					string[] fields2 = Regex.Split(line, "##inner##");
-					listPage = System.Convert.ToInt32(fields2[0]);
-					pos = System.Convert.ToInt32(fields2[1]);
+					string[] header = Regex.Split(line, "##inner##");
+					listPage = System.Convert.ToInt32(header[0]);
+					pos = System.Convert.ToInt32(header[1]);
 				}
 				else
 				{
