@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 25: GameUIController's screens in the example's level.
+/// GameUIController's screens in the example's level.
 /// </summary>
 public class GameUITests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 19 to 24 and 28 in the example's level: the normal cube at (2, 2), the metal cube at
+/// The example's level: the normal cube at (2, 2), the metal cube at
 /// (6, 5), their goals at (6, 2) and (6, 0), a coin at (4, 2), the axe at (2, 5).
 /// </summary>
 public class LevelTests : GameTest

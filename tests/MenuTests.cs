@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 to 9 and 11 to 14, and 30: MenuController's screens. Prefs that a level, the result
+/// MenuController's screens. Prefs that a level, the result
 /// scene or a purchase would write are set as they would be.
 /// </summary>
 public class MenuTests : GameTest

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 15 to 17: MenuController's highscore list and wall against the server stand-in.
+/// MenuController's highscore list and wall against the server stand-in.
 /// </summary>
 public class OnlineTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 26 and 27 on the example's board: the piece at (0, 1) is one swipe back from its target,
+/// The example's board: the piece at (0, 1) is one swipe back from its target,
 /// the piece at (1, 1) a swipe right and one back.
 /// </summary>
 public class PuzzleTests : GameTest

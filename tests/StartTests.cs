@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 1. The menu's own defaults are left out here: only Redirect's scene is built.
+/// Start-up through Redirect. The menu's own defaults are left out here: only Redirect's scene is
+/// built.
 /// </summary>
 public class StartTests : GameTest
 {

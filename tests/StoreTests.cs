@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 10 and 29: the menu's Shop through ShopController, ShopEventHandler and BoxedStore.
+/// The menu's Shop through ShopController, ShopEventHandler and BoxedStore.
 /// </summary>
 public class StoreTests : GameTest
 {

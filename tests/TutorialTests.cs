@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 18: the _Intro scene that chapter 1 opens with.
+/// The _Intro scene that chapter 1 opens with.
 /// </summary>
 public class TutorialTests : GameTest
 {
