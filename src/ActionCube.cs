@@ -217,23 +217,23 @@ public class ActionCube : MonoBehaviour
 		if(canLeave)
 		{
 			Vector3 position = myTransform.position;
-			// For x the offset is thiccness/1.2, which is 1 unit; for z it is thiccness/2, which
-			// is 0.6 units.
-			float thiccness = 1.2f;
+			// The wurmloch sits offset/1.2, which is 1 unit, past the field on x, and offset/2,
+			// which is 0.6 units, past it on z.
+			float offset = 1.2f;
 
 			if (direction.x != 0)
 			{
 				if (direction.x > 0)
-					wurmloch.position = new Vector3(Constants.FIELD_WIDTH - 1f + (thiccness/1.2f), position.y, position.z);
+					wurmloch.position = new Vector3(Constants.FIELD_WIDTH - 1f + (offset/1.2f), position.y, position.z);
 				else
-					wurmloch.position = new Vector3((0f - (thiccness/1.2f)), position.y, position.z);
+					wurmloch.position = new Vector3(-offset/1.2f, position.y, position.z);
 			}
 			else
 			{
 				if (direction.z > 0)
-					wurmloch.position = new Vector3(position.x, position.y, Constants.FIELD_HEIGHT + (thiccness/2f));
+					wurmloch.position = new Vector3(position.x, position.y, Constants.FIELD_HEIGHT + (offset/2f));
 				else
-					wurmloch.position = new Vector3(position.x, position.y, 0 - (thiccness/2f));
+					wurmloch.position = new Vector3(position.x, position.y, -offset/2f);
 			}
 
 			StartCoroutine(StartWurmloch());

@@ -104,7 +104,7 @@ public class Tutorial : MonoBehaviour {
 			case "Skip":
 				soundManager.Play ("go_forward", 1);
 				// Skip loads level 1 of the stored chapter, e.g. chapter 2 gives "Level2_1".
-				myHelper.LoadScene("Level" + PlayerPrefs.GetInt("chapter") + "_" + "1", 0.1f);
+				myHelper.LoadScene("Level" + PlayerPrefs.GetInt("chapter") + "_1", 0.1f);
 				break;		
 			default:
 				break;
